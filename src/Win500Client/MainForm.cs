@@ -159,7 +159,7 @@ namespace Win500Client
 
 		public MainForm()
 		{
-			fontPath = Path.GetDirectoryName (Assembly.GetExecutingAssembly ().GetName ().CodeBase);
+			fontPath = Path.GetDirectoryName (new Uri (Assembly.GetExecutingAssembly ().GetName ().CodeBase).LocalPath);
 			fontPath += "\\LCDp.ttf";
 			AddFontResource (fontPath);
 			myFont = new Font("LCDp", 15);
@@ -196,9 +196,9 @@ namespace Win500Client
 			lineHeight = h / 5;
 
 			rBmp_LCD = new Rectangle(0, 0, w, h);
-			myBitmap_LCD = new Bitmap(rBmp_LCD.Width, rBmp_LCD.Height, PixelFormat.Format16bppRgb565);
+			myBitmap_LCD = new Bitmap(rBmp_LCD.Width, rBmp_LCD.Height, PixelFormat.Format32bppRgb);
 			rBmp_LED = new Rectangle(0, 0, w, w/24);
-			myBitmap_LED = new Bitmap(rBmp_LED.Width, rBmp_LED.Height, PixelFormat.Format16bppRgb565);
+			myBitmap_LED = new Bitmap(rBmp_LED.Width, rBmp_LED.Height, PixelFormat.Format32bppRgb);
 
 			graphicsObj_LCD = Graphics.FromImage(myBitmap_LCD);
 			graphicsObj_LED = Graphics.FromImage(myBitmap_LED);

@@ -20,7 +20,7 @@ namespace Win500Client
     /// </summary>
     static Settings()
     {
-      m_settingsPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().GetName().CodeBase);
+      m_settingsPath = Path.GetDirectoryName(new Uri(Assembly.GetExecutingAssembly().GetName().CodeBase).LocalPath);
       m_settingsPath += "\\AppConfig.xml";
       if (!File.Exists(m_settingsPath))
       {
