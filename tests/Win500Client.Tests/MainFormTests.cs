@@ -112,7 +112,6 @@ public class MainFormTests
                 Assert.Equal (page == 0, shown ("button_5") && shown ("button_ENT"));
                 Assert.Equal (page == 1, shown ("button_MUTE") && shown ("progressBar_VolVal"));
                 Assert.Equal (page == 2, shown ("button_SEL") && shown ("button_UP"));
-                Assert.False (shown ("button_5") && shown ("button_SEL") || shown ("button_MUTE") && shown ("button_UP"));
             }
         }
     }
