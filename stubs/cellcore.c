@@ -6,9 +6,8 @@
 
 #define S_OK 0
 #define E_INVALIDARG 0x80070057u
-#define CONNMGR_STATUS_CONNECTED 0x10
-
 #define E_OUTOFMEMORY 0x8007000Eu
+#define CONNMGR_STATUS_CONNECTED 0x10
 
 static int handles[64];
 

@@ -154,7 +154,7 @@ static class ScannerServer
             int skip = 1;
             if (buf[0] == 'k' && count < 10)
                 break;
-            if (buf[0] == 'k' && count >= 10 && buf[1] == 10 && buf[2] == 0)
+            if (buf[0] == 'k' && buf[1] == 10 && buf[2] == 0)
             {
                 ushort sum = 0;
                 for (int i = 0; i < 8; i++)

@@ -21,7 +21,8 @@ public class MainFormTests
 
     static Color Hex (string text)
     {
-        return Color.FromArgb (Convert.ToInt32 (text, 16) >> 16, Convert.ToInt32 (text, 16) >> 8 & 0xFF, Convert.ToInt32 (text, 16) & 0xFF);
+        int rgb = Convert.ToInt32 (text, 16);
+        return Color.FromArgb (rgb >> 16, rgb >> 8 & 0xFF, rgb & 0xFF);
     }
 
     [Fact]
