@@ -409,6 +409,8 @@ namespace Win500Client
 				}
 				catch (Exception) 
 				{
+					if (clientSock != null)
+						clientSock.Close ();
 				}
 			}
 			if (!Connected)
@@ -502,7 +504,7 @@ namespace Win500Client
 				Cleanup ();
 				bbQueue.Clear ();
 				soundQueue.Clear ();
-				sendQueue.Clear ();
+				lock (sendQueue) sendQueue.Clear ();
 				GPRSConnection.ReleaseAll ();
 				HaveLCD = HaveStatus = false;
 				EnableControls (true);
@@ -519,6 +521,8 @@ namespace Win500Client
 			int length = (int)data [1] | (int)data [2] << 8;
 			if (length < 2 || length > 9000)
 				return 0;
+			if (size < 15 && (cmd == (byte)'d' || cmd == (byte)'A' || cmd == (byte)'a'))
+				return -1;
 			ushort expectedLength = 0;
 			switch (cmd) 
 			{
@@ -710,7 +714,7 @@ namespace Win500Client
 
 							fixed(byte* datap = bb.pData)
 								{
-									if (ProcessRxPacket (bb.cCmd, bb.pData.Length, datap))
+									if (ProcessRxPacket (bb.cCmd, (int)bb.lLength, datap))
 										UpdateScreen = true;
 								}
 
@@ -761,7 +765,8 @@ namespace Win500Client
 					{
 						if (clientSock.Poll(10, SelectMode.SelectWrite)) 
 						{
-							byte[] b = sendQueue.Dequeue();
+							byte[] b;
+							lock (sendQueue) b = sendQueue.Dequeue();
 							clientSock.Send(b);
 							didSomething = true;
 						}
@@ -782,7 +787,10 @@ namespace Win500Client
 						if (inbuffercount + n > 10000)
 							n = 10000 - inbuffercount;
 						didSomething = true;
-						inbuffercount += clientSock.Receive(InBuffer, inbuffercount, n, SocketFlags.None);
+						int r = clientSock.Receive(InBuffer, inbuffercount, n, SocketFlags.None);
+						if (r == 0)
+							throw new Exception ("Closed");
+						inbuffercount += r;
 					}
 				} 
 				catch (Exception) 
@@ -868,7 +876,7 @@ namespace Win500Client
 				sum += b [i];
 			b [8] = (byte)(sum & 0xff);
 			b [9] = (byte)((sum >> 8) & 0xff);
-			sendQueue.Enqueue(b);
+			lock (sendQueue) sendQueue.Enqueue(b);
 		}
 
 		private void button_F1_Click(object sender, System.EventArgs e)

@@ -114,7 +114,7 @@ namespace Win500Client
         writer.WriteRaw(m_settings.GetKey(i));
         writer.WriteEndAttribute();
         writer.WriteStartAttribute("value", String.Empty);
-        writer.WriteRaw(m_settings.Get(i));
+        writer.WriteString(m_settings.Get(i));
         writer.WriteEndAttribute();
         writer.WriteEndElement();
       }

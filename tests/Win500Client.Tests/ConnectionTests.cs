@@ -74,10 +74,16 @@ public class ConnectionTests : IDisposable
 
         byte[] lcd = Encoding.ASCII.GetBytes ("LINE ONE        LINE TWO        LINE THREE      LINE FOUR       \u0005\u0040");
         server.Send (Packet ('L', 1000, lcd));
+        Ui.WaitFor (() => false, 200);
+        // A 'd' that arrives in two parts, its mask not all here, and a 'c' with no payload.
+        byte[] good = Packet ('d', 1200, 0, 0, 2, 0, 0, 0, 0, 0, 6, 0x40, (byte) 'Y');
+        server.Send (good, 10, SocketFlags.None);
+        Ui.WaitFor (() => false, 200);
+        server.Send (good, 10, good.Length - 10, SocketFlags.None);
         byte[] bad = Packet ('d', 1100, 1, 0, 0, 0, 0, 0, 0, 0, 5, 0x40, (byte) 'X');
         bad[bad.Length - 1] ^= 1;
         server.Send (bad);
-        server.Send (Packet ('d', 1200, 0, 0, 2, 0, 0, 0, 0, 0, 6, 0x40, (byte) 'Y'));
+        server.Send (Packet ('c', 1250));
         server.Send (Packet ('S', 1300, Status (0, 200)));
         server.Send (Packet ('S', 1600, Status (1, 200)));
 
@@ -173,5 +179,10 @@ public class ConnectionTests : IDisposable
         Assert.Equal ("Connect", Ui.Get<MenuItem> (form, "menuItem_Connect").Text);
         Assert.True (Ui.Get<MenuItem> (form, "menuItem_Exit").Enabled);
         Assert.Equal (0, server.Receive (new byte[1]));
+
+        Connect ();
+        server.Close ();
+        Assert.True (Ui.WaitFor (() => Ui.Get<MenuItem> (form, "menuItem_Connect").Text == "Connect"));
+        Assert.True (Ui.Get<MenuItem> (form, "menuItem_Exit").Enabled);
     }
 }

@@ -156,17 +156,20 @@ public class MainFormTests
                 Ui.Click (form, "button_VolDn");
                 Ui.Modal (() => Ui.Click (form, "menuItem_Settings"),
                     dlg => {
+                        Ui.Get<TextBox> (dlg, "_ServerAddr").Text = "scan&ner";
                         Ui.Get<TextBox> (dlg, "_ServerPort").Text = "4321";
                         Ui.Click (dlg, "menuItem_OK");
                     });
                 Ui.Click (form, "menuItem_Exit");
             }
+            Assert.Equal ("scan&ner", Saved ("ServerAddr"));
             Assert.Equal ("4321", Saved ("ServerPort"));
             Assert.Equal (Math.Max (0, volume - 1).ToString (), Saved ("Volume"));
         }
         finally
         {
             File.WriteAllText (ConfigPath, saved);
+            Settings.ServerAddr = Saved ("ServerAddr");
             Settings.ServerPort = Saved ("ServerPort");
             Settings.Volume = volume;
         }
