@@ -9,7 +9,6 @@ using System.Threading;
 using System.Reflection;
 using System.IO;
 using System.Runtime.InteropServices;
-using System.Linq;
 using System.Collections.Generic;
 
 namespace Win500Client
@@ -261,21 +260,21 @@ namespace Win500Client
 
 		private Color MakeVisibleColor(byte R, byte G, byte B)
 		{
-			if (R != 0 && R >= 40)
+			if (R >= 40)
 				R = (byte)(((R-40)*128/216)+128);
 			else
 				R = 0;
-			if (G != 0 && G >= 40)
+			if (G >= 40)
 				G = (byte)(((G-40)*128/216)+128);
 			else
 				G = 0;
 			B <<= 4;
-			if (B != 0 && B >= 64)
+			if (B >= 64)
 				B = (byte)(((B-64)*128/192)+128);
 			else
 				B = 0;
 
-			return Color.FromArgb((int)R, (int)G, (int)B);
+			return Color.FromArgb(R, G, B);
 		}
 
 		delegate void InvalidateMeDelegate (Rectangle r);
@@ -336,7 +335,7 @@ namespace Win500Client
 						graphicsObj_LCD.DrawString (new string ((char)8, 1), myFont, blackBrush, 2+(charWidth*30/2)-2, 1);
 					if ((Status[1] & 0x10) != 0)
 						LastHD5Time = (uint)Environment.TickCount;
-					if (HaveStatus && ((Status[1] & 2) != 0) && ((Status[1] & 8) == 0) && ((uint)((int)Environment.TickCount - (int)LastHD5Time) < 500)) 
+					if (HaveStatus && ((Status[1] & 2) != 0) && ((Status[1] & 8) == 0) && ((uint)(Environment.TickCount - (int)LastHD5Time) < 500)) 
 					{
 						string HDX = new string (LCDText, 48, 3);
 						if (HDX == "P25" || HDX == "CT:" || HDX == "DC:")
@@ -395,7 +394,7 @@ namespace Win500Client
 		{
 			IPHostEntry ipHost = Dns.GetHostEntry(ServerAddr);
 			Connected = false;
-			for (int i = 0; i < ipHost.AddressList.Count() && !Connected; i++) 
+			for (int i = 0; i < ipHost.AddressList.Length && !Connected; i++) 
 			{
 				try 
 				{
@@ -429,17 +428,8 @@ namespace Win500Client
 
 		private bool OpenSound(bool Compress)
 		{
-			int err;
-			try 
-			{
-				err = waveInterface.Open (Compress ? 195 : 4000, Volume, Compress);
-				if (err != 0)
-					throw new Exception ("WinmmNativeMethods.Open");
-			}
-			catch (Exception e) 
-			{
-				throw e;
-			}
+			if (waveInterface.Open (Compress ? 195 : 4000, Volume, Compress) != 0)
+				throw new Exception ("waveInterface.Open");
 			SoundOpen = true;
 			return SoundOpen;
 		}
@@ -517,8 +507,8 @@ namespace Win500Client
 		{
 			if (size < 7)
 				return -1;
-			byte cmd = (byte)data [0];
-			int length = (int)data [1] | (int)data [2] << 8;
+			byte cmd = data [0];
+			int length = data [1] | data [2] << 8;
 			if (length < 2 || length > 9000)
 				return 0;
 			if (size < 15 && (cmd == (byte)'d' || cmd == (byte)'A' || cmd == (byte)'a'))
@@ -658,7 +648,7 @@ namespace Win500Client
 					waveInterface.Reset ();
 					m_KeepAliveTimer = t;
 				}
-				while ((Playing && soundQueue.Count () > 0) || (!Playing && soundQueue.Count () > 1)) 
+				while ((Playing && soundQueue.Count > 0) || (!Playing && soundQueue.Count > 1)) 
 				{
 					byte[] qd = soundQueue.Peek ();
 					fixed(byte* sd = qd)
@@ -673,7 +663,7 @@ namespace Win500Client
 								break;
 						}
 				}
-				if (Buffering && bbQueue.Count() != 0 && (LastQueuePacketTime - bbQueue.Peek().dwTimeStamp >= 500)) 
+				if (Buffering && bbQueue.Count != 0 && (LastQueuePacketTime - bbQueue.Peek().dwTimeStamp >= 500)) 
 				{
 					Buffering = false;
 					LastProcessTime = (uint)System.Environment.TickCount;
@@ -681,14 +671,14 @@ namespace Win500Client
 				}
 				if (!Buffering) 
 				{
-					if (bbQueue.Count() == 0) 
+					if (bbQueue.Count == 0) 
 					{
 						Buffering = true;
 					}
 					else
 					{
 						t = (uint)System.Environment.TickCount;
-						while (bbQueue.Count() != 0) 
+						while (bbQueue.Count != 0) 
 						{
 							uint TimeStamp = bbQueue.Peek().dwTimeStamp;
 							if (TimeStamp < LastProcessTimeStamp) 
@@ -759,7 +749,7 @@ namespace Win500Client
 					UpdateScreen = false;
 					didSomething = true;
 				}
-				if (sendQueue.Count() > 0) 
+				if (sendQueue.Count > 0) 
 				{
 					try 
 					{
@@ -784,8 +774,8 @@ namespace Win500Client
 					if (clientSock.Poll (10, SelectMode.SelectRead)) 
 					{
 						int n = clientSock.Available;
-						if (inbuffercount + n > 10000)
-							n = 10000 - inbuffercount;
+						if (inbuffercount + n > InBuffer.Length)
+							n = InBuffer.Length - inbuffercount;
 						didSomething = true;
 						int r = clientSock.Receive(InBuffer, inbuffercount, n, SocketFlags.None);
 						if (r == 0)
@@ -806,8 +796,7 @@ namespace Win500Client
 
 		public void QueueRxPacket (byte[] data, int count)
 		{
-			_sBufferBlock bb;
-			bb = new _sBufferBlock ();
+			_sBufferBlock bb = new _sBufferBlock ();
 			bb.cCmd = data [0];
 			bb.lLength = (uint)data [1] | ((uint)data [2]) << 8;
 			bb.dwTimeStamp = (uint)data [3] | ((uint)data [4]) << 8 | ((uint)data [5]) << 16 | ((uint)data [6]) << 24;

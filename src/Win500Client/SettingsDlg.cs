@@ -239,12 +239,11 @@ using System.Drawing;
             }
 
         private void menuItem_OK_Click(object sender, System.EventArgs e) {
-            SettingsDlg self = this;
             // On a bad port the dialog stays open, with the port text selected for correction.
             if (! Validate_Port ()) {
                 MessageBox.Show ("'Port' must be an integer between 1 and 65535.", "Settings", MessageBoxButtons.OK, MessageBoxIcon.Warning, MessageBoxDefaultButton.Button1);
-                self._ServerPort.SelectAll();
-                self._ServerPort.Focus();
+                _ServerPort.SelectAll();
+                _ServerPort.Focus();
                 return;
                 }
 

@@ -203,7 +203,7 @@ sealed class waveInterface {
             }
 
         bool soundDataPlayed = false;
-        // Preapre and write the data to the default Wave Out device.
+        // Prepare and write the data to the default Wave Out device.
         if (waveOutPrepareHeader(hWaveOut, waveHdr, (uint) sizeof (WAVEHDR)) == 0) {
             if (waveOutWrite(hWaveOut, waveHdr, (uint) sizeof (WAVEHDR)) == 0) {
                 // Add the sound data so that it can be released when done
@@ -214,10 +214,10 @@ sealed class waveInterface {
                 waveOutUnprepareHeader (hWaveOut, waveHdr, (uint) sizeof (WAVEHDR));
             }
 
-        if (! soundDataPlayed) 
+        if (! soundDataPlayed) {
             Marshal.FreeHGlobal(hWaveHdr);
-        if (! soundDataPlayed)
             return -1;
+            }
 
         return 0;
         }    	
