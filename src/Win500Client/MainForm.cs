@@ -152,9 +152,9 @@ namespace Win500Client
 			}
 		}
 
-		private Color col = Color.FromArgb(140, 166, 139);
-		private Color col2 = Color.FromArgb(255, 153, 39);
-		private Color col2_dim = Color.FromArgb(220, 133, 34);
+		private Color lcdColor = Color.FromArgb(140, 166, 139);
+		private Color lcdLitColor = Color.FromArgb(255, 153, 39);
+		private Color lcdLitDimColor = Color.FromArgb(220, 133, 34);
 
 		public MainForm()
 		{
@@ -314,7 +314,7 @@ namespace Win500Client
 			{
 				if (HaveLCD) 
 				{
-					graphicsObj_LCD.Clear((LCDIcons2 & 0x40) != 0 ? ((HaveStatus && ((Status[1] & (0x40|0x20)) == (0x40|0x20)))?col2_dim:col2) : col);
+					graphicsObj_LCD.Clear((LCDIcons2 & 0x40) != 0 ? ((HaveStatus && ((Status[1] & (0x40|0x20)) == (0x40|0x20)))?lcdLitDimColor:lcdLitColor) : lcdColor);
 					if ((LCDIcons2 & 0x02) != 0)
 						graphicsObj_LCD.DrawString (new string ((char)12, 1), myFont, blackBrush, 2+(charWidth*6/2)-2, 1);
 					if ((LCDIcons2 & 0x04) != 0)
@@ -347,7 +347,7 @@ namespace Win500Client
 					graphicsObj_LCD.DrawString (new string (LCDText, 48, 16), myFont, blackBrush, 1, lineHeight*4);
                 } 
 				else
-					graphicsObj_LCD.Clear (col);
+					graphicsObj_LCD.Clear (lcdColor);
 				e.Graphics.DrawImage (myBitmap_LCD, rScn_LCD, rBmp_LCD, GraphicsUnit.Pixel);
 			}
 		}
@@ -620,9 +620,9 @@ namespace Win500Client
 					OpenSound (SoundIsCompressed);
 				}
 				int wavhdrsize = Marshal.SizeOf (typeof(waveInterface.WAVEHDR));
-				int length2 = length - wavhdrsize;
-				byte[] SoundData = new byte[length2];
-				Marshal.Copy ((IntPtr)(data + wavhdrsize), SoundData, 0, length2);
+				int soundLength = length - wavhdrsize;
+				byte[] SoundData = new byte[soundLength];
+				Marshal.Copy ((IntPtr)(data + wavhdrsize), SoundData, 0, soundLength);
 				soundQueue.Enqueue (SoundData);
 			}
 			return Processed;
@@ -635,18 +635,18 @@ namespace Win500Client
 			bool UpdateScreen = false;
 			bool didSomething;
 			bool stop;
-			uint m_KeepAliveTimer, t;
+			uint keepAliveTimer, t;
 
 			t = (uint)Environment.TickCount;
-			m_KeepAliveTimer = t;
+			keepAliveTimer = t;
 
 			while (Started && Connected) 
 			{
 				didSomething = false;
-				if (t - m_KeepAliveTimer > 15000)
+				if (t - keepAliveTimer > 15000)
 				{
 					waveInterface.Reset ();
-					m_KeepAliveTimer = t;
+					keepAliveTimer = t;
 				}
 				while ((Playing && soundQueue.Count > 0) || (!Playing && soundQueue.Count > 1)) 
 				{

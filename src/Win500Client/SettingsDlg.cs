@@ -29,7 +29,7 @@ using System.Drawing;
             this._ButtonForeColor = new System.Windows.Forms.TextBox();
             this.mainMenu1 = new System.Windows.Forms.MainMenu();
             this.menuItem_OK = new System.Windows.Forms.MenuItem();
-            this.menuItem1_Cancel = new System.Windows.Forms.MenuItem();
+            this.menuItem_Cancel = new System.Windows.Forms.MenuItem();
             this.SuspendLayout();
             // 
             // label1
@@ -113,17 +113,17 @@ using System.Drawing;
             // mainMenu1
             // 
             this.mainMenu1.MenuItems.Add(this.menuItem_OK);
-            this.mainMenu1.MenuItems.Add(this.menuItem1_Cancel);
+            this.mainMenu1.MenuItems.Add(this.menuItem_Cancel);
             // 
             // menuItem_OK
             // 
             this.menuItem_OK.Text = "OK";
             this.menuItem_OK.Click += new System.EventHandler(this.menuItem_OK_Click);
             // 
-            // menuItem1_Cancel
+            // menuItem_Cancel
             // 
-            this.menuItem1_Cancel.Text = "Cancel";
-            this.menuItem1_Cancel.Click += new System.EventHandler(this.menuItem1_Cancel_Click);
+            this.menuItem_Cancel.Text = "Cancel";
+            this.menuItem_Cancel.Click += new System.EventHandler(this.menuItem_Cancel_Click);
             // 
             // SettingsDlg
             // 
@@ -164,7 +164,7 @@ using System.Drawing;
         private System.Windows.Forms.TextBox _ButtonForeColor;
         private System.Windows.Forms.MainMenu mainMenu1;
         private System.Windows.Forms.MenuItem menuItem_OK;
-        private System.Windows.Forms.MenuItem menuItem1_Cancel;
+        private System.Windows.Forms.MenuItem menuItem_Cancel;
         /// <summary>
         /// Set only after the port passes validation on OK. Cancel leaves it false.
         /// </summary>
@@ -251,7 +251,7 @@ using System.Drawing;
             CloseMe (sender, e);
             }
 
-        private void menuItem1_Cancel_Click(object sender, System.EventArgs e) {
+        private void menuItem_Cancel_Click(object sender, System.EventArgs e) {
 			CloseMe (sender, e);
 		}
 

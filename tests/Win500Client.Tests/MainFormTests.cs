@@ -69,7 +69,7 @@ public class MainFormTests
             Ui.Modal (() => Ui.Click (form, "menuItem_Settings"),
                 dlg => {
                     Ui.Get<TextBox> (dlg, "_ServerPort").Text = "1234";
-                    Ui.Click (dlg, "menuItem1_Cancel");
+                    Ui.Click (dlg, "menuItem_Cancel");
                 });
             Assert.Equal (port, Ui.Get<int> (form, "ServerPort"));
 
